@@ -37,6 +37,8 @@ namespace Brivonia.Services.CustomControls
 
         private IList Items => (IList)GetValue(ItemsSourceProperty);
 
+        private int ShownPage => (int)Math.Round(ScrollX / Width);
+
         private void CreatePages()
         {
             _pages.Children.Clear();
@@ -55,14 +57,14 @@ namespace Brivonia.Services.CustomControls
         {
             if (Items == null || Items.Count == 0 || Width <= 0)
                 return;
-            var index = Math.Max(0, Math.Min(Items.Count - 1, (int)Math.Round(ScrollX / Width)));
+            var index = Math.Max(0, Math.Min(Items.Count - 1, ShownPage));
             SetValue(SelectedItemProperty, Items[index]);
         }
 
         private void ScrollToSelectedItem()
         {
             var index = Items?.IndexOf(GetValue(SelectedItemProperty)) ?? -1;
-            if (index >= 0 && Width > 0 && index != (int)Math.Round(ScrollX / Width))
+            if (index >= 0 && Width > 0 && index != ShownPage)
                 ScrollToAsync(index * Width, 0, true);
         }
 
