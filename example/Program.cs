@@ -54,12 +54,13 @@ namespace Brivonia.Example
             StubRenderers.Show(carousel, new Rectangle(0, 0, 400, 300));
             var pages = carousel.Descendants().OfType<CarouselLayout>().Single();
             var dots = carousel.Descendants().OfType<PagerIndicatorDots>().Single();
+            string Marked() => string.Join(" ", dots.Children.Select(d => d.Opacity));
             pages.SetScrolledPosition(400, 0);
             Console.WriteLine($"CarouselView: swiped to x 400; CurrentItem is {viewModel.CurrentItem}; " +
-                $"dot opacities {string.Join(" ", dots.Children.Select(d => d.Opacity))}");
+                $"dot opacities {Marked()}");
             viewModel.CurrentItem = viewModel.Items[2];
             Console.WriteLine($"CarouselView: CurrentItem set to {viewModel.CurrentItem}; scrolled to x {pages.ScrollX}; " +
-                $"dot opacities {string.Join(" ", dots.Children.Select(d => d.Opacity))}");
+                $"dot opacities {Marked()}");
 
             // 3. and 4. The infinite list: its last item appears, then the list scrolls up.
             var loads = 0;
