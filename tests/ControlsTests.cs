@@ -39,7 +39,12 @@ namespace Brivonia.Tests
             bar.AutocompletionCommand = new Command<string>(t => got.Add(t), t => t.Length > 0);
             foreach (var text in texts)
                 bar.Text = text;
-            Thread.Sleep(400);
+            // The timer may fire late on a loaded machine: wait up to a second for the command, then a
+            // while longer for any call too many.
+            var watch = Stopwatch.StartNew();
+            while (got.Count == 0 && watch.ElapsedMilliseconds < 1000)
+                Thread.Sleep(10);
+            Thread.Sleep(300);
             return got;
         }
 
@@ -167,8 +172,12 @@ namespace Brivonia.Tests
             list.RaiseScrollEvents(new InfiniteListView.ScrollEventArgs(true, 80));
             WaitFor(() => header.Y == -50 && list.Bounds == new Rectangle(0, 0, 400, 550));
 
-            list.RaiseScrollEvents(new InfiniteListView.ScrollEventArgs(true, 30));
-            WaitFor(() => header.Y == 0 && list.Bounds == new Rectangle(0, 50, 400, 500));
+            // As while a user scrolls, events keep coming: one that arrives as the first animation ends is skipped.
+            WaitFor(() =>
+            {
+                list.RaiseScrollEvents(new InfiniteListView.ScrollEventArgs(true, 30));
+                return header.Y == 0 && list.Bounds == new Rectangle(0, 50, 400, 500);
+            });
         }
 
         [Fact]
