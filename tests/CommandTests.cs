@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MyToolkit.Command;
@@ -9,6 +10,37 @@ namespace Brivonia.Tests
 {
     public class CommandTests
     {
+        /// <summary>
+        /// Runs posted work at once and keeps what an async void method throws, as a UI thread would show it.
+        /// </summary>
+        private class CatchingContext : SynchronizationContext
+        {
+            public Exception Caught;
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                try { d(state); }
+                catch (Exception e) { Caught = e; }
+            }
+        }
+
+        private static Exception RunFaulting(Func<bool> tryExecute, TaskCompletionSource<bool> task)
+        {
+            var previous = SynchronizationContext.Current;
+            var context = new CatchingContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            try
+            {
+                Assert.True(tryExecute());
+                task.SetException(new InvalidOperationException("failed"));
+                return context.Caught;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
         [Fact]
         public void AsyncCommandRunsAndRefusesWhileItsTaskRuns()
         {
@@ -27,6 +59,10 @@ namespace Brivonia.Tests
             Assert.True(command.CanExecute);
             Assert.Equal(1, runs);
             Assert.Equal(new[] { "CanExecute", "CanExecuteChanged", "CanExecute", "CanExecuteChanged" }, raised);
+
+            task = new TaskCompletionSource<bool>();
+            Assert.Equal("failed", RunFaulting(command.TryExecute, task)?.Message);
+            Assert.True(command.CanExecute);
         }
 
         [Fact]
@@ -54,7 +90,13 @@ namespace Brivonia.Tests
             task.SetResult(true);
 
             Assert.True(command.TryExecute(3));
-            Assert.Equal(new[] { 2, 3 }, got);
+            Assert.False(asCommand.CanExecute(null));
+            asCommand.Execute(null);
+            Assert.Equal(new[] { 2, 3, 0 }, got);
+
+            task = new TaskCompletionSource<bool>();
+            Assert.Equal("failed", RunFaulting(() => command.TryExecute(1), task)?.Message);
+            Assert.True(command.CanExecute(1));
             Assert.Throws<InvalidCastException>(() => asCommand.CanExecute("2"));
             Assert.Throws<ArgumentNullException>(() => new AsyncCommand<int>(null));
         }

@@ -57,8 +57,14 @@ namespace MyToolkit.Command
 				if (task != null)
 				{
 					IsRunning = true;
-					await task;
-					IsRunning = false;
+					try
+					{
+						await task;
+					}
+					finally
+					{
+						IsRunning = false;
+					}
 				}
 			}
 		}

@@ -14,8 +14,8 @@ namespace MyToolkit.Command
 		[DebuggerStepThrough]
 		bool ICommand.CanExecute(object parameter)
 		{
-			// The parameter is cast to T; an object of another type throws InvalidCastException.
-			return CanExecute((T)parameter);
+			// A null parameter passes as default(T); an object of another type throws InvalidCastException.
+			return CanExecute((T)(parameter ?? default(T)));
 		}
 
 		public bool TryExecute(T parameter)
@@ -29,7 +29,7 @@ namespace MyToolkit.Command
 
 		void ICommand.Execute(object parameter)
 		{
-			Execute((T)parameter);
+			Execute((T)(parameter ?? default(T)));
 		}
 
 		public event EventHandler CanExecuteChanged;
