@@ -65,7 +65,7 @@ namespace Brivonia.Services.CustomControls
 
 		private View CreatePagerIndicators()
 		{
-			var oIndicators = new PagerIndicatorDots
+			var pagerIndicators = new PagerIndicatorDots
 			{
 				DotSize = IndicatorHeight / 7.0f,
 				DotColor = Color.White,
@@ -75,10 +75,10 @@ namespace Brivonia.Services.CustomControls
 
 			// Uses the same Items and CurrentItem paths as the carousel, so the dots follow its
 			// item count and selection.
-			oIndicators.SetBinding(PagerIndicatorDots.ItemsSourceProperty, "Items");
-			oIndicators.SetBinding(PagerIndicatorDots.SelectedItemProperty, "CurrentItem");
+			pagerIndicators.SetBinding(PagerIndicatorDots.ItemsSourceProperty, "Items");
+			pagerIndicators.SetBinding(PagerIndicatorDots.SelectedItemProperty, "CurrentItem");
 
-			return oIndicators;
+			return pagerIndicators;
 		}
 
 		public CarouselView(object viewModel, DataTemplate itemTemplate)

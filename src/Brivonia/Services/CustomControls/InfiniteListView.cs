@@ -29,7 +29,7 @@ namespace Brivonia.Services.CustomControls
             set { SetValue(FloatingHeaderProperty, value); }
         }
 
-        private bool _blockSearchBarAnimation;
+        private bool _blockFloatingHeaderAnimation;
         private bool _floatingHeaderVisible = true;
 
         public InfiniteListView(ListViewCachingStrategy cachingStrategy = ListViewCachingStrategy.RetainElement)
@@ -63,16 +63,16 @@ namespace Brivonia.Services.CustomControls
             var showFloatingHeader = !e.IsUp || e.Y <= FloatingHeader.Height;
 
             // Skip if the header is already in the wanted state or an animation is still running.
-            if ((showFloatingHeader && _floatingHeaderVisible) || (!showFloatingHeader && !_floatingHeaderVisible) || _blockSearchBarAnimation)
+            if ((showFloatingHeader && _floatingHeaderVisible) || (!showFloatingHeader && !_floatingHeaderVisible) || _blockFloatingHeaderAnimation)
                 return;
 
             // Keeps scroll events that arrive during the await from starting an overlapping
             // animation.
-            _blockSearchBarAnimation = true;
+            _blockFloatingHeaderAnimation = true;
 
             await ToggleFloatingHeaderVisibility(showFloatingHeader);
 
-            _blockSearchBarAnimation = false;
+            _blockFloatingHeaderAnimation = false;
         }
 
         /// <summary>
@@ -83,21 +83,21 @@ namespace Brivonia.Services.CustomControls
         {
             const uint duration = 100;
 
-            var searchBarInitialBounds = FloatingHeader.Bounds;
+            var floatingHeaderInitialBounds = FloatingHeader.Bounds;
 
-            var searchBarY = show ? 0.0 : -searchBarInitialBounds.Height;
+            var floatingHeaderY = show ? 0.0 : -floatingHeaderInitialBounds.Height;
 
-            var searchBarEndBounds = new Rectangle(
-                new Point(searchBarInitialBounds.X, searchBarY),
-                searchBarInitialBounds.Size
+            var floatingHeaderEndBounds = new Rectangle(
+                new Point(floatingHeaderInitialBounds.X, floatingHeaderY),
+                floatingHeaderInitialBounds.Size
             );
 
             var contentContainerInitialBounds = Bounds;
 
             // List 500 high, header 50: showing gives height 450 at Y 50; hiding gives 550 at Y 0.
-            var contentContainerHeight = contentContainerInitialBounds.Height + (show ? -searchBarInitialBounds.Height : searchBarInitialBounds.Height);
+            var contentContainerHeight = contentContainerInitialBounds.Height + (show ? -floatingHeaderInitialBounds.Height : floatingHeaderInitialBounds.Height);
 
-            var contentContainerOffsetY = show ? searchBarInitialBounds.Height : 0.0;
+            var contentContainerOffsetY = show ? floatingHeaderInitialBounds.Height : 0.0;
 
             var contentContainerEndBounds = new Rectangle(
                 new Point(contentContainerInitialBounds.X, contentContainerOffsetY),
@@ -105,7 +105,7 @@ namespace Brivonia.Services.CustomControls
             );
 
             await Task.WhenAll(
-                FloatingHeader.LayoutTo(searchBarEndBounds, duration, Easing.Linear),
+                FloatingHeader.LayoutTo(floatingHeaderEndBounds, duration, Easing.Linear),
                 this.LayoutTo(contentContainerEndBounds, duration, Easing.Linear)
             );
 
